@@ -1,0 +1,118 @@
+using System;
+using Velrazo.Debug.Data;
+using Velrazo.Debug.LogData;
+using NgMonitor.Services;
+
+namespace NgMonitor.ModelView
+{
+    public class VariableValue
+    {
+        protected object _value;
+
+        public VariableValue() { }
+        #region Properties
+
+        public PxDebugVariable.VariableType VarType { get; set; }
+
+        /// <summary>
+        /// The getter returns a formatted string, not the stored number, so display mode follows
+        /// the hex setting at read time.
+        /// </summary>
+        public object Value
+        {
+            get
+            {
+                if (_value == null)
+                {
+                    return "n/a";
+                }
+                return ToString();
+            }
+            set
+            {
+                try
+                {
+                    // Unboxing casts need the exact boxed type; a value of another type, e.g. an
+                    // int for Short, throws and ends up as "n/a".
+                    switch (VarType)
+                    {
+                        case PxDebugVariable.VariableType.Char: _value = (sbyte)value; break;
+                        case PxDebugVariable.VariableType.UChar: _value = (byte)value; break;
+                        case PxDebugVariable.VariableType.Short: _value = (short)value; break;
+                        case PxDebugVariable.VariableType.UShort: _value = (ushort)value; break;
+                        case PxDebugVariable.VariableType.Long: _value = (int)value; break;
+                        case PxDebugVariable.VariableType.Float: _value = (double)value; break;
+                        case PxDebugVariable.VariableType.Bit: _value = (bool)value; break;
+                        // An unknown type leaves the previous value unchanged.
+                        default: break;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    NgMonitorServices.Instance.Logger.Log(PxDebugLogState.Error, ex.Message + "\n" + ex.StackTrace, false);
+                    // A string stored here makes every later ToString cast fail, so it also prints
+                    // "n/a".
+                    _value = "n/a";
+                }
+            }
+        }
+        #endregion
+
+        #region Public Methods
+        public override string ToString()
+        {
+            // The hex flag is static, so switching it affects every variable on the next read.
+            bool showAsHex = NgMonitorModelView.ShowHexadecimalValue;
+            string numsys = "d";
+            if (showAsHex)
+            {
+                numsys = "X";
+            }
+
+            try
+            {
+                switch (VarType)
+                {
+                    case PxDebugVariable.VariableType.Char:
+                        // Widening to int before formatting: -1 prints as "FFFFFFFF" in hex, not
+                        // "FF".
+                        int c = (sbyte)_value;
+                        return c.ToString(numsys) ;
+
+                    case PxDebugVariable.VariableType.UChar:
+                        byte uc = (byte)_value;
+                        return Convert.ToByte(uc).ToString(numsys);
+
+                    case PxDebugVariable.VariableType.Short:
+                        short s = (short)_value;
+                        return Convert.ToInt16(s).ToString(numsys);
+
+                    case PxDebugVariable.VariableType.UShort:
+                        ushort us = (ushort)_value;
+                        return Convert.ToUInt16(us).ToString(numsys);
+
+                    case PxDebugVariable.VariableType.Long:
+                        int i = (int)_value;
+                        return Convert.ToInt32(i).ToString(numsys);
+
+                    case PxDebugVariable.VariableType.Float:
+                        double d = (double)_value;
+                        // Floats ignore the hex setting and always use default formatting.
+                        return Convert.ToDouble(d).ToString();
+
+                    case PxDebugVariable.VariableType.Bit:
+                        return _value.ToString();
+
+                    default:
+                        break;
+                }
+            }
+            catch
+            {
+            }
+
+            return "n/a";
+        }
+        #endregion
+    }
+}
