@@ -4,8 +4,7 @@ using Velrazo.Debug.LogData;
 namespace NgMonitor.Services
 {
     /// <summary>
-    /// Only the message-box side of logging is overridden here; with showMessage false nothing is
-    /// shown and nothing else is done in this override.
+    /// Writes through the base class, then shows a message box when showMessage is true.
     /// </summary>
     public class NgMonitorLog : PxLogDataManager
     {
@@ -17,6 +16,7 @@ namespace NgMonitor.Services
 
         public override void Log(PxDebugLogState state, string message, bool showMessage)
         {
+            base.Log(state, message, showMessage);
             if (showMessage)
             {
                 MessageBox.Show(message, "ERROR", MessageBoxButton.OK, MessageBoxImage.Error);
