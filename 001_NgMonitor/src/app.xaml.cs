@@ -104,6 +104,35 @@ namespace NgMonitor
 		}
 
 		private void UnregistrySuiteData(string appPath) {
+			RegistryKey key = null;
+			try {
+				key = Registry.CurrentUser.OpenSubKey(@"Software\Velrazo\NgMonitor", true);
+				if (key == null)
+					return;
+
+				// Bit 1 of Flags is cleared, keeping the other bits; with no bit left the key goes.
+				int flags = 0;
+				object objFlags = key.GetValue("Flags");
+				if (objFlags != null)
+					flags = (int)objFlags;
+				flags &= ~1;
+
+				if (flags != 0) {
+					key.SetValue("Flags", flags);
+					return;
+				}
+
+				key.Close();
+				key = null;
+				Registry.CurrentUser.DeleteSubKeyTree(@"Software\Velrazo\NgMonitor");
+			}
+			catch {
+				
+			}
+			finally {
+				if (key != null)
+					key.Close();
+			}
 		}
 		//---------------------------------------------------------------
 	}

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using Velrazo.Debug;
 using Velrazo.Debug.Data;
-using NgMonitor.Data;
 using NgMonitor.Services;
 
 namespace NgMonitor.ModelView

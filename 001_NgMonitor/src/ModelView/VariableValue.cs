@@ -33,16 +33,16 @@ namespace NgMonitor.ModelView
                 try
                 {
                     // Unboxing casts need the exact boxed type; a value of another type, e.g. an
-                    // int for Short, throws and ends up as "n/a".
+                    // Int32 for INT, throws and ends up as "n/a".
                     switch (VarType)
                     {
-                        case PxDebugVariable.VariableType.Char: _value = (sbyte)value; break;
-                        case PxDebugVariable.VariableType.UChar: _value = (byte)value; break;
-                        case PxDebugVariable.VariableType.Short: _value = (short)value; break;
-                        case PxDebugVariable.VariableType.UShort: _value = (ushort)value; break;
-                        case PxDebugVariable.VariableType.Long: _value = (int)value; break;
-                        case PxDebugVariable.VariableType.Float: _value = (double)value; break;
-                        case PxDebugVariable.VariableType.Bit: _value = (bool)value; break;
+                        case PxDebugVariable.VariableType.CHAR: _value = (sbyte)value; break;
+                        case PxDebugVariable.VariableType.UCHAR: _value = (byte)value; break;
+                        case PxDebugVariable.VariableType.INT: _value = (short)value; break;
+                        case PxDebugVariable.VariableType.UINT: _value = (ushort)value; break;
+                        case PxDebugVariable.VariableType.LONG: _value = (int)value; break;
+                        case PxDebugVariable.VariableType.FLOAT: _value = (double)value; break;
+                        case PxDebugVariable.VariableType.BIT: _value = (bool)value; break;
                         // An unknown type leaves the previous value unchanged.
                         default: break;
                     }
@@ -73,34 +73,33 @@ namespace NgMonitor.ModelView
             {
                 switch (VarType)
                 {
-                    case PxDebugVariable.VariableType.Char:
-                        // Widening to int before formatting: -1 prints as "FFFFFFFF" in hex, not
-                        // "FF".
-                        int c = (sbyte)_value;
+                    case PxDebugVariable.VariableType.CHAR:
+                        // Formatted as sbyte, so -1 prints as "FF" in hex.
+                        sbyte c = (sbyte)_value;
                         return c.ToString(numsys) ;
 
-                    case PxDebugVariable.VariableType.UChar:
+                    case PxDebugVariable.VariableType.UCHAR:
                         byte uc = (byte)_value;
                         return Convert.ToByte(uc).ToString(numsys);
 
-                    case PxDebugVariable.VariableType.Short:
+                    case PxDebugVariable.VariableType.INT:
                         short s = (short)_value;
                         return Convert.ToInt16(s).ToString(numsys);
 
-                    case PxDebugVariable.VariableType.UShort:
+                    case PxDebugVariable.VariableType.UINT:
                         ushort us = (ushort)_value;
                         return Convert.ToUInt16(us).ToString(numsys);
 
-                    case PxDebugVariable.VariableType.Long:
+                    case PxDebugVariable.VariableType.LONG:
                         int i = (int)_value;
                         return Convert.ToInt32(i).ToString(numsys);
 
-                    case PxDebugVariable.VariableType.Float:
+                    case PxDebugVariable.VariableType.FLOAT:
                         double d = (double)_value;
                         // Floats ignore the hex setting and always use default formatting.
                         return Convert.ToDouble(d).ToString();
 
-                    case PxDebugVariable.VariableType.Bit:
+                    case PxDebugVariable.VariableType.BIT:
                         return _value.ToString();
 
                     default:

@@ -12,5 +12,17 @@ namespace NgMonitor.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string LastMonitorFile {
+            get {
+                return ((string)(this["LastMonitorFile"]));
+            }
+            set {
+                this["LastMonitorFile"] = value;
+            }
+        }
     }
 }
