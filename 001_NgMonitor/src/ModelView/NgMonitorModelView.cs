@@ -34,8 +34,6 @@ namespace NgMonitor.ModelView
         {
             this.NI = new NumberFormatInfo();
             this.NI.NumberDecimalSeparator = ".";
-            this.MonitorVariables = new NgMonitorValueVariablesCollection();
-            this.FilteredVariablesCollection = new ObservableCollection<PxDebugVariable>();
         }
         #endregion
 
