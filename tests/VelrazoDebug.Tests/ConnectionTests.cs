@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
 using Velrazo.Debug;
@@ -43,6 +44,8 @@ namespace VelrazoDebug.Tests
             Assert.Equal(true, WriteRead(debugger, "B", true));
             Assert.Equal((short)-5, WriteRead(debugger, "V(2)", -5));
             Assert.Equal(-9, WriteRead(debugger, "S(1).Z", -9));
+            Assert.Equal(1.5, WriteRead(debugger, "FV(0)", "1.5"));
+            Assert.Equal(2.5, WriteRead(debugger, "FV(2)", "2.5"));
 
             // Each value sits where the definitions put it in the board's memory.
             Assert.Equal(0xFF, board.Memory[Defs.RamStart + 2]);
@@ -50,6 +53,9 @@ namespace VelrazoDebug.Tests
             Assert.Equal(8, BitConverter.ToInt32(board.Memory, Defs.RamStart + 24));
             Assert.Equal(-5, BitConverter.ToInt16(board.Memory, Defs.RamStart + 32 + 2 * 2));
             Assert.Equal(-9, BitConverter.ToInt32(board.Memory, Defs.RamStart + 100 + 8 + 4));
+            // A FLOAT element is 8 bytes wide; the base protocol moves it big-endian.
+            byte[] landed = board.Memory.Skip(Defs.RamStart + 200 + 2 * 8).Take(8).ToArray();
+            Assert.True(landed.SequenceEqual(BitConverter.GetBytes(2.5)) || landed.Reverse().SequenceEqual(BitConverter.GetBytes(2.5)));
             Assert.Equal(false, WriteRead(debugger, "B", false));
             Assert.Equal(0, BitConverter.ToInt32(board.Memory, Defs.RamStart + 24));
         }

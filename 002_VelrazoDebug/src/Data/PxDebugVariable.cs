@@ -125,8 +125,8 @@ namespace Velrazo.Debug.Data
           case "INT": ret.VarType = PxDebugVariable.VariableType.INT; ret.ByteDimension = sizeof(Int16); break;
           case "UINT": ret.VarType = PxDebugVariable.VariableType.UINT; ret.ByteDimension = sizeof(UInt16); break;
           case "LONG": ret.VarType = PxDebugVariable.VariableType.LONG; ret.ByteDimension = sizeof(Int32); break;
-          // FLOAT gets sizeof(float) = 4, while ReadFloat and WriteFloat move 8 bytes.
-          case "FLOAT": ret.VarType = PxDebugVariable.VariableType.FLOAT; ret.ByteDimension = sizeof(float); break;
+          // ReadFloat and WriteFloat move 8 bytes (a double).
+          case "FLOAT": ret.VarType = PxDebugVariable.VariableType.FLOAT; ret.ByteDimension = sizeof(double); break;
         }
 
         // A bit index text longer than one character makes the variable a BIT.

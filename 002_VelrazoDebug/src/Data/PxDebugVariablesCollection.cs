@@ -127,6 +127,9 @@ namespace Velrazo.Debug.Data
                                         case PxDebugVariable.VariableType.LONG:
                                             variable.ByteDimension = 4;
                                             break;
+                                        case PxDebugVariable.VariableType.FLOAT:
+                                            variable.ByteDimension = 8;
+                                            break;
                                         case PxDebugVariable.VariableType.STRUCT:
                                             attr = var.Attributes["ByteSize"];
                                             if (attr != null)
