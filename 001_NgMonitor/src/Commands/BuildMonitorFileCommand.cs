@@ -28,16 +28,7 @@ namespace NgMonitor.Commands
 
             int start = 0;
             int end = 0;
-            if (variable.IsVector)
-            {
-                VectorDimWindow dim = new VectorDimWindow();
-                dim.Owner = this.Window;
-                dim.Start = 0;
-                dim.End = variable.VectorSize - 1;
-                if (dim.ShowDialog() != true) return;
-                start = dim.Start;
-                end = dim.End;
-            }
+            if (variable.IsVector && !this.Window.Model.AskVectorRange(variable, out start, out end)) return;
 
             BuildDataWindow wnd = new BuildDataWindow();
             wnd.Owner = this.Window;

@@ -185,17 +185,30 @@ namespace NgMonitor.ModelView
                     continue;
                 }
 
-                VectorDimWindow dlg = new VectorDimWindow();
-                dlg.Owner = this.Window;
-                dlg.Start = 0;
-                dlg.End = v.VectorSize - 1;
-                if (dlg.ShowDialog() != true) continue;
+                int start, end;
+                if (!this.AskVectorRange(v, out start, out end)) continue;
 
-                for (int i = dlg.Start; i <= dlg.End; i++)
+                for (int i = start; i <= end; i++)
                 {
                     this.AddVariable(this.Debugger.ProjectVariables.FindFromName(v.Name + "(" + i + ")"));
                 }
             }
+        }
+
+        /// <summary>
+        /// Asks the user for a range of the vector's elements, all of them by default; false when
+        /// the dialog is cancelled.
+        /// </summary>
+        public bool AskVectorRange(PxDebugVariable v, out int start, out int end)
+        {
+            VectorDimWindow dlg = new VectorDimWindow();
+            dlg.Owner = this.Window;
+            dlg.Start = 0;
+            dlg.End = v.VectorSize - 1;
+            bool ok = dlg.ShowDialog() == true;
+            start = dlg.Start;
+            end = dlg.End;
+            return ok;
         }
 
         public void RemoveVariable(int index)
