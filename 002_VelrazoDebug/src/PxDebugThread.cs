@@ -60,8 +60,8 @@ namespace Velrazo.Debug
             {
                 DateTime dtStart = System.DateTime.Now;
 
-                // This busy-waits without sleeping; on timeout _thread is dropped while the loop
-                // may still be running.
+                // This busy-waits without sleeping; on timeout _thread is dropped, and a loop
+                // still running ends at its next check since it is no longer _thread.
                 do
                 {
                     if (!_stop)
@@ -84,7 +84,8 @@ namespace Velrazo.Debug
 
         private void Run()
         {
-            while (_stop != true)
+            Thread self = Thread.CurrentThread;
+            while (_stop != true && _thread == self)
             {
                 if (_mv != null)
                 {
@@ -94,7 +95,9 @@ namespace Velrazo.Debug
                 Thread.Sleep(100);
             }
 
-            _stop = false;
+            // A loop dropped by a timed-out Stop leaves the flag to the thread that replaced it.
+            if (_thread == self)
+                _stop = false;
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Velrazo.Debug;
@@ -74,6 +76,34 @@ namespace VelrazoDebug.Tests
                 Assert.True(debugger.Disconnect());
                 Assert.False(debugger.IsConnected);
                 Assert.Equal("n/a", debugger.ReadVariableValue(debugger.ProjectVariables.FindFromName("L")));
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void EthernetReadsAnAnswerThatArrivesInPieces()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 6126);
+            listener.Start();
+            try
+            {
+                PxDebugger debugger = Connect(@"ConnectionType=""ETHERNET"" IpAddress=""127.0.0.1"" IpPort=""6126""");
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    NetworkStream stream = client.GetStream();
+                    new Thread(() =>
+                    {
+                        for (int got = 0; got < 8;) got += stream.Read(new byte[8], 0, 8 - got);
+                        stream.Write(new byte[] { 0x90, 0xEE }, 0, 2);
+                        Thread.Sleep(200);
+                        stream.Write(new byte[] { 0xFE, 0xFF }, 0, 2);
+                    }) { IsBackground = true }.Start();
+                    Assert.Equal(-70000, debugger.ReadVariableValue(debugger.ProjectVariables.FindFromName("L")));
+                }
+                debugger.Disconnect();
             }
             finally
             {
@@ -207,6 +237,43 @@ namespace VelrazoDebug.Tests
             int calls = provider.Calls;
             Thread.Sleep(300);
             Assert.Equal(calls, provider.Calls);
+        }
+
+        private class GateProvider : PxDebugDefaultProvider, IPxDebuggerProvider
+        {
+            public readonly ManualResetEventSlim Gate = new ManualResetEventSlim(true);
+            public readonly ConcurrentDictionary<int, bool> Threads = new ConcurrentDictionary<int, bool>();
+
+            void IPxDebuggerProvider.ReadVariablesValues()
+            {
+                Threads[Environment.CurrentManagedThreadId] = true;
+                Gate.Wait();
+            }
+        }
+
+        [Fact]
+        public void PollThreadRestartedAfterTimedOutStopPollsAlone()
+        {
+            GateProvider provider = new GateProvider();
+            PxDebugger debugger = Connect(@"ConnectionType=""VIRTUAL""", provider);
+            debugger.StopRead();
+            provider.Gate.Reset();
+            provider.Threads.Clear();
+
+            // The first poll hangs, so Stop times out; Start then runs a new poll thread.
+            PxDebugThread thread = new PxDebugThread(debugger);
+            thread.Start();
+            for (int i = 0; i < 50 && provider.Threads.IsEmpty; i++) Thread.Sleep(20);
+            thread.Stop(200);
+            thread.Start();
+            Thread.Sleep(200);
+            provider.Gate.Set();
+            provider.Threads.Clear();
+            Thread.Sleep(500);
+            Assert.Single(provider.Threads);
+
+            thread.Stop();
+            debugger.Disconnect();
         }
     }
 }

@@ -43,13 +43,13 @@ namespace VelrazoDebug.Tests
         [Fact]
         public void VariableFromString()
         {
-            PxDebugVariable v = PxDebugVariable.FromString("SPEED,12,uint,0,0,0,0");
+            PxDebugVariable v = PxDebugVariable.FromString("SPEED,12,uint,0,0,0,-1");
             Assert.Equal("SPEED", v.Name);
             Assert.Equal(12, v.Offset);
             Assert.Equal(PxDebugVariable.VariableType.UINT, v.VarType);
             Assert.Equal(2, v.ByteDimension);
 
-            Assert.Equal(PxDebugVariable.VariableType.BIT, PxDebugVariable.FromString("FLAG,4,INT,0,0,0,12").VarType);
+            Assert.Equal(PxDebugVariable.VariableType.BIT, PxDebugVariable.FromString("FLAG,4,INT,0,0,0,3").VarType);
             Assert.Null(PxDebugVariable.FromString("SPEED,12,UINT"));
             Assert.Null(PxDebugVariable.FromString("SPEED,x,UINT,0,0,0,0"));
         }
@@ -63,6 +63,12 @@ namespace VelrazoDebug.Tests
             Assert.Equal("POS", data.ItemName);
 
             Assert.Equal("SPEED", PxDebugVariableNameSplitter.SplitVariableName("SPEED").Name);
+            data = PxDebugVariableNameSplitter.SplitVariableName("AXIS.POS");
+            Assert.Equal("AXIS", data.Name);
+            Assert.Equal("POS", data.ItemName);
+            data = PxDebugVariableNameSplitter.SplitVariableName("SPEED(2)");
+            Assert.Equal(2, data.VectorIndex);
+            Assert.Null(data.ItemName);
         }
 
         [Fact]

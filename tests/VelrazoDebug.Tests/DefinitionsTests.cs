@@ -40,6 +40,9 @@ namespace VelrazoDebug.Tests
             PxDebugVariable item = debugger.ProjectVariables.FindFromName("S(1).Z");
             Assert.Equal(PxDebugVariable.VariableType.LONG, item.VarType);
             Assert.Equal(100 + 8 + 4, item.Offset);
+            // A bit may have an empty base address.
+            Assert.Equal(5, debugger.ProjectVariables.FindFromName("EB").BitIndex);
+            Assert.True(debugger.ProjectVariables.FindFromName("EB").IsBit);
             Assert.Equal("Overcurrent axis 0", debugger.LogDatas[5].ToString());
         }
 
@@ -47,13 +50,19 @@ namespace VelrazoDebug.Tests
         public void MissingFileLeavesEverythingEmpty()
         {
             PxDebugger debugger = new PxDebugger();
-            debugger.Initialize(Path.Combine(Path.GetTempPath(), "no-such-defs.xml"));
+            string missing = Path.Combine(Path.GetTempPath(), "no-such-defs.xml");
+            debugger.Initialize(missing);
 
             Assert.Empty(debugger.Settings.SettingsInfo);
             Assert.Empty(debugger.Settings.MemoryAreas);
             Assert.Equal(6001, debugger.Settings.IpPort);
             Assert.Empty(debugger.ProjectVariables);
             Assert.Empty(debugger.LogDatas);
+
+            // Loading a missing file into a filled collection leaves no name behind.
+            debugger.Initialize(Defs.Write(""));
+            debugger.ProjectVariables.Load(missing, debugger.Provider);
+            Assert.Null(debugger.ProjectVariables.FindFromName("L"));
         }
     }
 }

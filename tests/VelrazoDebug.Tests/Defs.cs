@@ -28,11 +28,12 @@ namespace VelrazoDebug.Tests
   <Variable Name=""L"" BaseAddress=""8"" VarType=""LONG"" MemType=""1"" VectorSize=""0"" VectorIndex=""-1"" BitIndex=""-1"" />
   <Variable Name=""F"" BaseAddress=""16"" VarType=""FLOAT"" MemType=""1"" VectorSize=""0"" VectorIndex=""-1"" BitIndex=""-1"" />
   <Variable Name=""B"" BaseAddress=""24"" VarType=""BIT"" MemType=""1"" VectorSize=""4"" VectorIndex=""-1"" BitIndex=""3"" />
+  <Variable Name=""EB"" BaseAddress="""" VarType=""BIT"" MemType=""1"" VectorSize=""1"" VectorIndex=""-1"" BitIndex=""5"" />
   <Variable Name=""BAD"" BaseAddress=""28"" VarType=""BIT"" MemType=""1"" VectorSize=""1"" VectorIndex=""-1"" BitIndex=""9"" />
   <Variable Name=""V"" BaseAddress=""32"" VarType=""INT"" MemType=""1"" VectorSize=""4"" VectorIndex=""-1"" BitIndex=""-1"" />
   <Variable Name=""FV"" BaseAddress=""200"" VarType=""FLOAT"" MemType=""1"" VectorSize=""3"" VectorIndex=""-1"" BitIndex=""-1"" />
   <Variable Name=""S"" BaseAddress=""100"" VarType=""STRUCT"" ByteSize=""8"" MemType=""1"" VectorSize=""2"" VectorIndex=""-1"" BitIndex=""-1"">
-    <Items><Item Name=""A"" VarType=""INT"" ByteSize=""2"" BaseOffset=""0"" /><Item Name=""Z"" VarType=""LONG"" ByteSize=""4"" BaseOffset=""4"" /></Items>
+    <Items><Item Name=""A"" VarType=""INT"" ByteSize=""2"" BaseOffset=""0"" /><Item Name=""z"" VarType=""LONG"" ByteSize=""4"" BaseOffset=""4"" /></Items>
   </Variable>
   <Alarm Id=""5"" Description=""Overcurrent""><Items><Item DataType=""3"" IsHexadecimal=""False"" Description=""axis "" /></Items></Alarm>
 </Project>");

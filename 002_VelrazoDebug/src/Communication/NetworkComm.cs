@@ -36,6 +36,8 @@ namespace Velrazo.Debug.Communication
             }
             catch(Exception ex)
             {
+                if (_comm != null)
+                    _comm.Close();
                 _comm = null;
                 ErrorMessage = ex.Message;
                 ret = false;
@@ -80,9 +82,12 @@ namespace Velrazo.Debug.Communication
                 }
 
                 // The buffer holds 1024 bytes, so a larger numBytes throws and gives an empty
-                // result. One Receive call can return fewer bytes than asked for, and that counts
-                // as a failure.
-                int len = _comm.Receive(data, numBytes, SocketFlags.None);
+                // result. An answer may arrive in pieces, so Receive is called until it is whole
+                // or the peer closes.
+                int len = 0;
+                int got;
+                while (len < numBytes && (got = _comm.Receive(data, len, numBytes - len, SocketFlags.None)) > 0)
+                    len += got;
                 if (len == numBytes)
                 {
                     for (int i = 0; i < len; i++)

@@ -150,7 +150,8 @@ namespace Velrazo.Debug.Data
             if (attrBaseOffset == null) continue;
 
             PxDebugStructItem item = new PxDebugStructItem();
-            item.Name = attrName.Value;
+            // Upper-case, as variable names, so FindFromName finds the member.
+            item.Name = attrName.Value.ToUpper();
             // Enum.Parse is case-sensitive and takes names or numbers; a bad VarType throws and
             // stops reading the fields that follow.
             item.VarType = (PxDebugVariable.VariableType)Enum.Parse(typeof(PxDebugVariable.VariableType), attrVarType.Value);

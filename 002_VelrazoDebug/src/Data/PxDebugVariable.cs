@@ -129,13 +129,13 @@ namespace Velrazo.Debug.Data
           case "FLOAT": ret.VarType = PxDebugVariable.VariableType.FLOAT; ret.ByteDimension = sizeof(double); break;
         }
 
-        // A bit index text longer than one character makes the variable a BIT.
-        if (items[6].Length > 1)
-          ret.VarType = PxDebugVariable.VariableType.BIT;
-
         // A non-numeric field 6 throws and the method returns null.
         int index = Convert.ToInt32(items[6]);
         ret.BitIndex = index;
+
+        // A bit index of 0 or more makes the variable a BIT; -1 keeps its type.
+        if (index >= 0)
+          ret.VarType = PxDebugVariable.VariableType.BIT;
       }
       catch
       {

@@ -30,9 +30,9 @@ namespace Velrazo.Debug.Data
         {
             PxDebugVariableNameData ret = new PxDebugVariableNameData();
 
-            //(\w+)(((\.)|(\(\d+\))(\w+)))*
+            //\w+
             if(_expression == null)
-                _expression = new Regex(@"(\w+)(((\.)|(\(\d+\))(\w+)))*");
+                _expression = new Regex(@"\w+");
 
             // A null name throws here.
             MatchCollection matches = _expression.Matches(name);
@@ -47,7 +47,11 @@ namespace Velrazo.Debug.Data
             else if (matches.Count >= 2)
             {
                 ret.Name = matches[0].Value;
-                ret.ItemName = matches[1].Value;
+                // Name(Vector) gives the index; Name.ItemName the item.
+                if (name.IndexOf('(') >= 0)
+                    ret.VectorIndex = Convert.ToInt32(matches[1].Value);
+                else
+                    ret.ItemName = matches[1].Value;
             }
             else
             {

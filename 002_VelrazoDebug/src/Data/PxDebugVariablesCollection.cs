@@ -28,6 +28,7 @@ namespace Velrazo.Debug.Data
             // Clearing comes first, so a file that fails to load still leaves no stale entries
             // behind.
             this.Clear();
+            _variableDictionary.Clear();
             try
             {
                 doc.Load(fileName);
@@ -48,23 +49,26 @@ namespace Velrazo.Debug.Data
                                 try
                                 {
                                     int baseAddr = 0;
-                                    attr = var.Attributes["BaseAddress"];
+                                    attr = var.Attributes["VarType"];
                                     // A missing required attribute skips the whole element, and
                                     // that variable is not added.
-                                    if (attr == null)
-                                        continue;
-
-                                    // Bit Type has no base address
-                                    if (variable.VarType != PxDebugVariable.VariableType.BIT)
-                                        baseAddr = Convert.ToInt32(attr.Value);
-
-                                    attr = var.Attributes["VarType"];
                                     if (attr == null)
                                         continue;
                                     // Enum.Parse is case-sensitive here, so the XML must spell the
                                     // type exactly as the enum does. An unknown name throws into
                                     // the inner catch below.
                                     variable.VarType = (PxDebugVariable.VariableType)Enum.Parse(typeof(PxDebugVariable.VariableType), attr.Value);
+
+                                    attr = var.Attributes["BaseAddress"];
+                                    if (attr == null)
+                                        continue;
+
+                                    // Bit Type may have no base address: an empty one stays 0
+                                    if (variable.VarType != PxDebugVariable.VariableType.BIT)
+                                        baseAddr = Convert.ToInt32(attr.Value);
+                                    else
+                                        int.TryParse(attr.Value, out baseAddr);
+
                                     attr = var.Attributes["BaseVariable"];
                                     if (attr != null)
                                     {
@@ -102,10 +106,10 @@ namespace Velrazo.Debug.Data
                                     else
                                         variable.BitIndex = -1;
 
-                                    // For a vector element the offset moves by whole elements. For
-                                    // example, VectorIndex 3 with ByteDimension 2 adds 6 to the
-                                    // base address. ByteDimension is read here before the switch
-                                    // below sets it by type.
+                                    // ByteDimension is still 0 here, before the switch below sets
+                                    // it by type, so a vector element keeps its base address as
+                                    // Offset: PxDebugger adds VectorIndex * ByteDimension when it
+                                    // resolves the address.
                                     if (variable.IsBit == false && variable.VectorIndex >= 0)
                                         baseAddr += (variable.VectorIndex * variable.ByteDimension);
 

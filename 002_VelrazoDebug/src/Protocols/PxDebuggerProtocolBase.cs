@@ -47,9 +47,7 @@ namespace Velrazo.Debug.Protocols
 
             int iLen = 1;
 
-            // The byte read uses command 0x11, the same as the float read, while the 16- and
-            // 32-bit reads use 0x03.
-            this.BuffTx[0] = 0x11;
+            this.BuffTx[0] = 0x03; // cerco di leggere
             this.BuffTx[1] = 0x00;
             this.BuffTx[2] = (byte)iLen;
             this.BuffTx[3] = (byte)(iLen >> 8);
