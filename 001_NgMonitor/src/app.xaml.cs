@@ -48,11 +48,13 @@ namespace NgMonitor
 				if(e.Args.Contains("-inst")) {
 					RegistrySuiteData(assemblyCode);
 					this.Shutdown();
+					return;
 				}
 
 				if(e.Args.Contains("-uninst")) {
 					UnregistrySuiteData(assemblyCode);
 					this.Shutdown();
+					return;
 				}
 
 			}

@@ -32,6 +32,14 @@ namespace NgMonitor.ModelView
             {
                 try
                 {
+                    // A text, such as the starting blank or the "n/a" of a failed read, is kept and
+                    // shown as it is.
+                    if (value is string)
+                    {
+                        _value = value;
+                        return;
+                    }
+
                     // Unboxing casts need the exact boxed type; a value of another type, e.g. an
                     // Int32 for INT, throws and ends up as "n/a".
                     switch (VarType)
@@ -50,8 +58,6 @@ namespace NgMonitor.ModelView
                 catch (Exception ex)
                 {
                     NgMonitorServices.Instance.Logger.Log(PxDebugLogState.Error, ex.Message + "\n" + ex.StackTrace, false);
-                    // A string stored here makes every later ToString cast fail, so it also prints
-                    // "n/a".
                     _value = "n/a";
                 }
             }
@@ -67,6 +73,11 @@ namespace NgMonitor.ModelView
             if (showAsHex)
             {
                 numsys = "X";
+            }
+
+            if (_value is string)
+            {
+                return (string)_value;
             }
 
             try
