@@ -47,7 +47,7 @@ namespace Velrazo.Debug.Protocols
 
             int iLen = 1;
 
-            this.BuffTx[0] = 0x03; // cerco di leggere
+            this.BuffTx[0] = (byte)PxDebuggerCommand.IDREADINT32MEMORY; // cerco di leggere
             this.BuffTx[1] = 0x00;
             this.BuffTx[2] = (byte)iLen;
             this.BuffTx[3] = (byte)(iLen >> 8);
@@ -96,7 +96,7 @@ namespace Velrazo.Debug.Protocols
 
             int iLen = 2;
 
-            this.BuffTx[0] = 0x03; // cerco di leggere
+            this.BuffTx[0] = (byte)PxDebuggerCommand.IDREADINT32MEMORY; // cerco di leggere
             this.BuffTx[1] = 0x00; // cerco di leggere
             this.BuffTx[2] = (byte)iLen; // 2 locazioni
             this.BuffTx[3] = (byte)(iLen >> 8);
@@ -151,7 +151,7 @@ namespace Velrazo.Debug.Protocols
 
             int iLen = 4;
 
-            this.BuffTx[0] = 0x03; // cerco di leggere
+            this.BuffTx[0] = (byte)PxDebuggerCommand.IDREADINT32MEMORY; // cerco di leggere
             this.BuffTx[1] = 0x00; // cerco di leggere
             this.BuffTx[2] = (byte)iLen; // 4 locazioni
             this.BuffTx[3] = (byte)(iLen >> 8);
@@ -206,7 +206,7 @@ namespace Velrazo.Debug.Protocols
 
             int iLen = 8;
 
-            this.BuffTx[0] = 0x11; // cerco di leggere
+            this.BuffTx[0] = (byte)PxDebuggerCommand.IDREADCHARMEMORY; // cerco di leggere
             this.BuffTx[1] = 0x00; // cerco di leggere
             this.BuffTx[2] = (byte)iLen; // 8 locazioni
             this.BuffTx[3] = (byte)(iLen >> 8);
@@ -265,7 +265,7 @@ namespace Velrazo.Debug.Protocols
             int iLen = 1;
 
             // creo messaggio di scrittura
-            this.BuffTx[0] = 0x02;
+            this.BuffTx[0] = (byte)PxDebuggerCommand.IDWRITEMEMORY;
             this.BuffTx[1] = 0x00;
             this.BuffTx[2] = (byte)iLen;
             this.BuffTx[3] = (byte)(iLen >> 8);
@@ -273,7 +273,7 @@ namespace Velrazo.Debug.Protocols
             this.BuffTx[5] = (byte)(addr >> 8);
             this.BuffTx[6] = (byte)(addr >> 16);
             this.BuffTx[7] = (byte)(addr >> 24);
-            this.BuffTx[8] = (byte)(val);
+            this.BuffTx[8] = val;
 
             // scrivo
             comm.WriteData(this.BuffTx, 9);
@@ -299,7 +299,7 @@ namespace Velrazo.Debug.Protocols
             int iLen = 2;
 
             // creo messaggio di scrittura
-            this.BuffTx[0] = 0x02;
+            this.BuffTx[0] = (byte)PxDebuggerCommand.IDWRITEMEMORY;
             this.BuffTx[1] = 0x00;
             this.BuffTx[2] = (byte)iLen;
             this.BuffTx[3] = (byte)(iLen >> 8);
@@ -334,7 +334,7 @@ namespace Velrazo.Debug.Protocols
             int iLen = 4;
 
             // creo messaggio di scrittura
-            this.BuffTx[0] = 0x02;
+            this.BuffTx[0] = (byte)PxDebuggerCommand.IDWRITEMEMORY;
             this.BuffTx[1] = 0x00;
             this.BuffTx[2] = (byte)iLen;
             this.BuffTx[3] = (byte)(iLen >> 8);
@@ -369,20 +369,19 @@ namespace Velrazo.Debug.Protocols
             }
 
             int iLen = 8;
-            byte[] tmp2 = new byte[8];
-            byte[] tmp3 = new byte[8];
+            byte[] boardBytes = new byte[8];
 
             // BitConverter gives host order (little-endian on x86), which is reversed to the
             // big-endian form the board uses, matching ReadFloat.
-            tmp2 = BitConverter.GetBytes(val);
+            byte[] hostBytes = BitConverter.GetBytes(val);
 
             for (int i = 0; i < 8; i++)
             {
-                tmp3[i] = tmp2[7 - i];
+                boardBytes[i] = hostBytes[7 - i];
             }
 
             // creo messaggio di scrittura 0x10
-            this.BuffTx[0] = 0x10;
+            this.BuffTx[0] = (byte)PxDebuggerCommand.IDWRITECHARMEMORY;
             this.BuffTx[1] = 0x00;
             this.BuffTx[2] = (byte)iLen;
             this.BuffTx[3] = (byte)(iLen >> 8);
@@ -393,7 +392,7 @@ namespace Velrazo.Debug.Protocols
 
             for (int i = 0; i < iLen; i++)
             {
-                this.BuffTx[8 + i] = tmp3[i];
+                this.BuffTx[8 + i] = boardBytes[i];
             }
 
             // scrivo

@@ -31,7 +31,7 @@ namespace Velrazo.Debug.Protocols
       byte len = 1;
 
       BuffTx[0] = 8;
-      BuffTx[1] = 1;
+      BuffTx[1] = (byte)PxDebuggerCommand.COM_READ;
       BuffTx[2] = 0;
       BuffTx[3] = (byte)(addr);
       BuffTx[4] = (byte)(addr >> 8);
@@ -44,13 +44,13 @@ namespace Velrazo.Debug.Protocols
 
       ret = 0;
       // The reply is expected to be len + 1 bytes, with the value starting at index 1.
-      BuffRx = comm.ReadData((byte)(len + 1)); // Il primo byte è il checksum
+      BuffRx = comm.ReadData(len + 1); // Il primo byte è il checksum
       if (BuffRx == null) return PxDebuggerCode.TIMEOUT;
       if (BuffRx.Length == 0) return PxDebuggerCode.TIMEOUT;
 
       // A non-empty reply shorter than two bytes throws IndexOutOfRangeException here instead of
       // returning TIMEOUT.
-      ret = (byte)(BuffRx[1]);
+      ret = BuffRx[1];
 
       return PxDebuggerCode.READ_OK;
     }
@@ -66,7 +66,7 @@ namespace Velrazo.Debug.Protocols
       byte len = 2;
 
       BuffTx[0] = 8;
-      BuffTx[1] = 1;
+      BuffTx[1] = (byte)PxDebuggerCommand.COM_READ;
       BuffTx[2] = 0;
       BuffTx[3] = (byte)(addr);
       BuffTx[4] = (byte)(addr >> 8);
@@ -76,14 +76,14 @@ namespace Velrazo.Debug.Protocols
       comm.WriteData(BuffTx, 8);
 
       ret = 0;
-      BuffRx = comm.ReadData((byte)(len + 1)); // Il primo byte è il checksum
+      BuffRx = comm.ReadData(len + 1); // Il primo byte è il checksum
       if (BuffRx == null) return PxDebuggerCode.TIMEOUT;
       if (BuffRx.Length == 0) return PxDebuggerCode.TIMEOUT;
 
       // Little endian: addr 0x10 replying [cs, 0x34, 0x12] gives 0x1234.
-      ret = (ushort)(BuffRx[2]);
+      ret = BuffRx[2];
       ret = (ushort)(ret << 8);
-      ret = (ushort)(ret + (ushort)BuffRx[1]);
+      ret = (ushort)(ret + BuffRx[1]);
 
       return PxDebuggerCode.READ_OK;
     }
@@ -99,7 +99,7 @@ namespace Velrazo.Debug.Protocols
       byte len = 4;
 
       BuffTx[0] = 8;
-      BuffTx[1] = 1;
+      BuffTx[1] = (byte)PxDebuggerCommand.COM_READ;
       BuffTx[2] = 0;
       BuffTx[3] = (byte)(addr);
       BuffTx[4] = (byte)(addr >> 8);
@@ -109,19 +109,19 @@ namespace Velrazo.Debug.Protocols
       comm.WriteData(BuffTx, 8);
 
       ret = 0;
-      BuffRx = comm.ReadData((byte)(len + 1)); // Il primo byte è il checksum
+      BuffRx = comm.ReadData(len + 1); // Il primo byte è il checksum
       if (BuffRx == null) return PxDebuggerCode.TIMEOUT;
       if (BuffRx.Length == 0) return PxDebuggerCode.TIMEOUT;
 
       // Bytes 1..4 are assembled low first, so [cs, 0x78, 0x56, 0x34, 0x12] gives 0x12345678; a
       // top byte of 0x80 or more yields a negative value.
-      ret = (int)(BuffRx[4]);
-      ret = (int)(ret << 8);
-      ret = (int)(ret + BuffRx[3]);
-      ret = (int)(ret << 8);
-      ret = (int)(ret + BuffRx[2]);
-      ret = (int)(ret << 8);
-      ret = (int)(ret + BuffRx[1]);
+      ret = BuffRx[4];
+      ret = ret << 8;
+      ret = ret + BuffRx[3];
+      ret = ret << 8;
+      ret = ret + BuffRx[2];
+      ret = ret << 8;
+      ret = ret + BuffRx[1];
 
       return PxDebuggerCode.READ_OK;
     }
@@ -139,7 +139,7 @@ namespace Velrazo.Debug.Protocols
       byte len = 8;
 
       BuffTx[0] = 8;
-      BuffTx[1] = 1;
+      BuffTx[1] = (byte)PxDebuggerCommand.COM_READ;
       BuffTx[2] = 0;
       BuffTx[3] = (byte)(addr);
       BuffTx[4] = (byte)(addr >> 8);
@@ -149,13 +149,13 @@ namespace Velrazo.Debug.Protocols
       comm.WriteData(BuffTx, 8);
 
       ret = 0;
-      BuffRx = comm.ReadData((byte)(len + 1)); // Il primo byte è il checksum
+      BuffRx = comm.ReadData(len + 1); // Il primo byte è il checksum
       if (BuffRx == null) return PxDebuggerCode.TIMEOUT;
       if (BuffRx.Length == 0) return PxDebuggerCode.TIMEOUT;
       byte[] floatBuffRx = new byte[8];
       for (int i = 0; i < 8; i++)
       {
-        floatBuffRx[i] = (byte)(BuffRx[1 + i]);
+        floatBuffRx[i] = BuffRx[1 + i];
       }
 
       ret = BitConverter.ToDouble(floatBuffRx, 0);
@@ -174,17 +174,17 @@ namespace Velrazo.Debug.Protocols
       byte len = 1;
 
       BuffTx[0] = 10;
-      BuffTx[1] = 2;
+      BuffTx[1] = (byte)PxDebuggerCommand.COM_WRITE;
       BuffTx[2] = 0;
       BuffTx[3] = (byte)(addr);
       BuffTx[4] = (byte)(addr >> 8);
       BuffTx[5] = (byte)(addr >> 16);
       BuffTx[6] = (byte)(addr >> 24);
       BuffTx[7] = len;
-      BuffTx[8] = (byte)(val);
+      BuffTx[8] = val;
       comm.WriteData(BuffTx, 9);
 
-      BuffRx = comm.ReadData((byte)1); // Il primo byte è il checksum
+      BuffRx = comm.ReadData(1); // Il primo byte è il checksum
       if (BuffRx == null) return false;
       if (BuffRx.Length == 0) return false;
 
@@ -199,7 +199,7 @@ namespace Velrazo.Debug.Protocols
       byte len = 2;
 
       BuffTx[0] = 10;
-      BuffTx[1] = 2;
+      BuffTx[1] = (byte)PxDebuggerCommand.COM_WRITE;
       BuffTx[2] = 0;
       BuffTx[3] = (byte)(addr);
       BuffTx[4] = (byte)(addr >> 8);
@@ -210,7 +210,7 @@ namespace Velrazo.Debug.Protocols
       BuffTx[9] = (byte)(val >> 8);
       comm.WriteData(BuffTx, 10);
 
-      BuffRx = comm.ReadData((byte)1); // Il primo byte è il checksum
+      BuffRx = comm.ReadData(1); // Il primo byte è il checksum
       if (BuffRx == null) return false;
       if (BuffRx.Length == 0) return false;
 
@@ -226,7 +226,7 @@ namespace Velrazo.Debug.Protocols
       // The first header byte changes with the payload size: 10 for one or two bytes, 12 for four,
       // 15 for eight.
       BuffTx[0] = 12;
-      BuffTx[1] = 2;
+      BuffTx[1] = (byte)PxDebuggerCommand.COM_WRITE;
       BuffTx[2] = 0;
       BuffTx[3] = (byte)(addr);
       BuffTx[4] = (byte)(addr >> 8);
@@ -239,7 +239,7 @@ namespace Velrazo.Debug.Protocols
       BuffTx[11] = (byte)(val >> 24);
       comm.WriteData(BuffTx, 12);
 
-      BuffRx = comm.ReadData((byte)1); // Il primo byte è il checksum
+      BuffRx = comm.ReadData(1); // Il primo byte è il checksum
       if (BuffRx == null) return false;
       if (BuffRx.Length == 0) return false;
 
@@ -251,13 +251,11 @@ namespace Velrazo.Debug.Protocols
       if (comm == null) return false;
 
       byte len = 8;
-      byte[] valueBytes = new byte[8];
-      // GetBytes returns a new array, so the eight-byte array allocated above is not used.
-      valueBytes = BitConverter.GetBytes(val);
+      byte[] valueBytes = BitConverter.GetBytes(val);
 
 
       BuffTx[0] = 15;
-      BuffTx[1] = 2;
+      BuffTx[1] = (byte)PxDebuggerCommand.COM_WRITE;
       BuffTx[2] = 0;
       BuffTx[3] = (byte)(addr);
       BuffTx[4] = (byte)(addr >> 8);
@@ -271,7 +269,7 @@ namespace Velrazo.Debug.Protocols
       // 8 header bytes plus 8 value bytes make 16.
       comm.WriteData(BuffTx, 16);
 
-      BuffRx = comm.ReadData((byte)1); // Il primo byte è il checksum
+      BuffRx = comm.ReadData(1); // Il primo byte è il checksum
       if (BuffRx == null) return false;
       if (BuffRx.Length == 0) return false;
 
