@@ -8,7 +8,7 @@ namespace Velrazo.Debug
     /// </summary>
     public class PxDebugThread
     {
-        protected PxDebugger _mv;
+        protected PxDebugger _debugger;
         protected Thread _thread;
         /// <summary>
         /// Used both ways: Stop sets it to true and Run clears it on exit as the acknowledgement.
@@ -16,9 +16,9 @@ namespace Velrazo.Debug
         /// </summary>
         protected bool _stop;
 
-        public PxDebugThread(PxDebugger mv)
+        public PxDebugThread(PxDebugger debugger)
         {
-            _mv = mv;
+            _debugger = debugger;
         }
 
         public bool Start()
@@ -87,9 +87,9 @@ namespace Velrazo.Debug
             Thread self = Thread.CurrentThread;
             while (_stop != true && _thread == self)
             {
-                if (_mv != null)
+                if (_debugger != null)
                 {
-                    _mv.ReadValues();
+                    _debugger.ReadValues();
                 }
 
                 Thread.Sleep(100);

@@ -209,11 +209,8 @@ namespace Velrazo.Debug
             // Imposto il nuovo indirizzo della variabile.
             var.MemoryAddress = addr;
 
-            // Ricalcolo il tipo.
-            PxDebugVariable.VariableType type = var.VarType;
-
             // Lettura della variabile.
-            switch (type)
+            switch (var.VarType)
             {
                 case PxDebugVariable.VariableType.BIT:
                     {
@@ -342,11 +339,8 @@ namespace Velrazo.Debug
             // Imposto il nuovo indirizzo della variabile.
             var.MemoryAddress = addr;
 
-            // Ricalcolo il tipo.
-            PxDebugVariable.VariableType type = var.VarType;
-
             // Scrittura della variabile.
-            switch (type)
+            switch (var.VarType)
             {
                 case PxDebugVariable.VariableType.BIT:
                     {
@@ -568,8 +562,8 @@ namespace Velrazo.Debug
         public void ResetLogIterator()
         {
             this.readOffset = 0;
-            this.startAddr = Settings.MemoryAreas[100].StartAddr;
-            this.lenLogInfoAddr = Settings.MemoryAreas[100].EndAddr + 1;
+            this.startAddr = Settings.MemoryAreas[PxDebugMemoryIds.LOG_MEMORY].StartAddr;
+            this.lenLogInfoAddr = Settings.MemoryAreas[PxDebugMemoryIds.LOG_MEMORY].EndAddr + 1;
 
             if (_logItemDimension == null)
             {
@@ -1142,13 +1136,13 @@ namespace Velrazo.Debug
                         {
                             // ~(1 << idx) is an int, so this masks the full 32 bits; for idx 31 it
                             // clears the sign bit.
-                            curVal = (int)(curVal & ~(1 << idx));
+                            curVal = curVal & ~(1 << idx);
                         }
                         else
                         {
-                            curVal = (int)(curVal | (1 << idx));
+                            curVal = curVal | (1 << idx);
                         }
-                        this.WriteInt32(addr, (int)curVal);
+                        this.WriteInt32(addr, curVal);
                         break;
                     }
             }
