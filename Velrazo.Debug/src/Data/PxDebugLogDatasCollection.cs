@@ -114,28 +114,27 @@ namespace Velrazo.Debug.Data
     /// </summary>
     public void Load(string filename, IPxDebuggerProvider provider)
     {
-      string finalFilename = filename;
       XmlDocument doc = new XmlDocument();
 
       Clear();
 
       try
       {
-        doc.Load(finalFilename);
+        doc.Load(filename);
 
         foreach (XmlNode node in doc.GetElementsByTagName("Alarm"))
         {
           // Alarm nodes without Id or Description are skipped silently.
           if (node == null) continue;
           if (node.Attributes == null) continue;
-          XmlAttribute attr = node.Attributes["Id"];
-          if (attr == null) continue;
+          XmlAttribute attrId = node.Attributes["Id"];
+          if (attrId == null) continue;
           XmlAttribute attrDescription = node.Attributes["Description"];
           if (attrDescription == null) continue;
 
           PxDebugLogData logData = new PxDebugLogData();
           // A non-numeric Id throws and ends the whole load in the catch below.
-          logData.Id = Convert.ToInt32(attr.Value);
+          logData.Id = Convert.ToInt32(attrId.Value);
           logData.Description = attrDescription.Value;
 
           // Items are read only when the Alarm has exactly one child; its children are the item
@@ -145,25 +144,25 @@ namespace Velrazo.Debug.Data
             XmlNode childNode = node.ChildNodes[0];
             if (childNode != null)
             {
-              foreach (XmlNode node2 in childNode.ChildNodes)
+              foreach (XmlNode itemNode in childNode.ChildNodes)
               {
-                if (node2 == null) continue;
-                if (node2.Attributes == null) continue;
-                XmlAttribute attrDataType = node2.Attributes["DataType"];
+                if (itemNode == null) continue;
+                if (itemNode.Attributes == null) continue;
+                XmlAttribute attrDataType = itemNode.Attributes["DataType"];
                 if (attrDataType == null) continue;
-                XmlAttribute attrIsHexadecimal = node2.Attributes["IsHexadecimal"];
+                XmlAttribute attrIsHexadecimal = itemNode.Attributes["IsHexadecimal"];
                 if (attrIsHexadecimal == null) continue;
-                attrDescription = node2.Attributes["Description"];
+                attrDescription = itemNode.Attributes["Description"];
                 if (attrDescription == null) continue;
 
-                PxDebugLogItem logData2 = new PxDebugLogItem();
-                logData2.DataType = Convert.ToInt32(attrDataType.Value);
+                PxDebugLogItem logItem = new PxDebugLogItem();
+                logItem.DataType = Convert.ToInt32(attrDataType.Value);
                 // Convert.ToBoolean accepts only "True" or "False" in any case; anything else
                 // throws and ends the load.
-                logData2.IsHexadecimal = Convert.ToBoolean(attrIsHexadecimal.Value);
-                logData2.Description = attrDescription.Value;
+                logItem.IsHexadecimal = Convert.ToBoolean(attrIsHexadecimal.Value);
+                logItem.Description = attrDescription.Value;
 
-                logData.Items.Add(logData2);
+                logData.Items.Add(logItem);
               }
             }
           }

@@ -59,21 +59,21 @@ namespace Velrazo.Debug.Data
       {
         if (node == null) continue;
         if (node.Attributes == null) continue;
-        XmlAttribute attr = node.Attributes["Type"];
-        if (attr == null) continue;
-        XmlAttribute attr2 = node.Attributes["Offset"];
-        if (attr2 == null) continue;
-        XmlAttribute attr3 = node.Attributes["EndOffset"];
-        if (attr3 == null) continue;
+        XmlAttribute attrType = node.Attributes["Type"];
+        if (attrType == null) continue;
+        XmlAttribute attrOffset = node.Attributes["Offset"];
+        if (attrOffset == null) continue;
+        XmlAttribute attrEndOffset = node.Attributes["EndOffset"];
+        if (attrEndOffset == null) continue;
 
         try
         {
           PxDebugMemory mem = new PxDebugMemory();
-          mem.MemId = Convert.ToInt32(attr.Value);
-          mem.StartAddr = Convert.ToInt32(attr2.Value);
-          if (attr3 != null)
+          mem.MemId = Convert.ToInt32(attrType.Value);
+          mem.StartAddr = Convert.ToInt32(attrOffset.Value);
+          if (attrEndOffset != null)
           {
-            mem.EndAddr = Convert.ToInt32(attr3.Value);
+            mem.EndAddr = Convert.ToInt32(attrEndOffset.Value);
           }
 
           if (!ContainsKey(mem.MemId))

@@ -26,7 +26,7 @@ namespace Velrazo.Debug.Data
     {
       if (!File.Exists(filename)) return 0;
 
-      string[] strList = new List<string>().ToArray();
+      string[] strList = new string[0];
 
       try
       {
@@ -35,7 +35,7 @@ namespace Velrazo.Debug.Data
       catch (Exception exc)
       {
         if (Debugger != null) Debugger.Log(PxDebugLogState.Warning, exc.Message + "\n" + exc.StackTrace, true);
-        strList = new List<string>().ToArray();
+        strList = new string[0];
       }
 
       Fill(strList, vars);

@@ -77,7 +77,7 @@ namespace Velrazo.Debug.Data
 
     public PxDebugStructItemsCollection()
     {
-      this.CollectionChanged += new NotifyCollectionChangedEventHandler(PxDebubStructItemCollection_CollectionChanged);
+      this.CollectionChanged += new NotifyCollectionChangedEventHandler(PxDebugStructItemsCollection_CollectionChanged);
     }
 
     public PxDebugVariable Parent
@@ -109,7 +109,7 @@ namespace Velrazo.Debug.Data
     /// Items added later take the current Parent, so Parent does not need to be set again after
     /// each Add.
     /// </summary>
-    private void PxDebubStructItemCollection_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+    private void PxDebugStructItemsCollection_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
     {
       if (e.Action == NotifyCollectionChangedAction.Add)
       {
@@ -136,17 +136,17 @@ namespace Velrazo.Debug.Data
         XmlNode childNode = nodes[0];
         if (childNode != null)
         {
-          foreach (XmlNode node2 in childNode.ChildNodes)
+          foreach (XmlNode itemNode in childNode.ChildNodes)
           {
-            if (node2 == null) continue;
-            if (node2.Attributes == null) continue;
-            XmlAttribute attrName = node2.Attributes["Name"];
+            if (itemNode == null) continue;
+            if (itemNode.Attributes == null) continue;
+            XmlAttribute attrName = itemNode.Attributes["Name"];
             if (attrName == null) continue;
-            XmlAttribute attrVarType = node2.Attributes["VarType"];
+            XmlAttribute attrVarType = itemNode.Attributes["VarType"];
             if (attrVarType == null) continue;
-            XmlAttribute attrByteSize = node2.Attributes["ByteSize"];
+            XmlAttribute attrByteSize = itemNode.Attributes["ByteSize"];
             if (attrByteSize == null) continue;
-            XmlAttribute attrBaseOffset = node2.Attributes["BaseOffset"];
+            XmlAttribute attrBaseOffset = itemNode.Attributes["BaseOffset"];
             if (attrBaseOffset == null) continue;
 
             PxDebugStructItem item = new PxDebugStructItem();

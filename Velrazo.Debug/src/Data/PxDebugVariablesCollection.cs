@@ -23,7 +23,6 @@ namespace Velrazo.Debug.Data
         /// </summary>
         public void Load(string path, IPxDebuggerProvider provider)
         {
-            string fileName = path;
             XmlDocument doc = new XmlDocument();
             // Clearing comes first, so a file that fails to load still leaves no stale entries
             // behind.
@@ -31,7 +30,7 @@ namespace Velrazo.Debug.Data
             _variableDictionary.Clear();
             try
             {
-                doc.Load(fileName);
+                doc.Load(path);
                 XmlNodeList vars = doc.GetElementsByTagName("Variable");
                 foreach (XmlNode var in vars)
                 {
