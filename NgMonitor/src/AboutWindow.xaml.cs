@@ -1,5 +1,3 @@
-using NgMonitor.Services;
-
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -30,8 +28,7 @@ namespace NgMonitor
 			lbAppVersion.Content = assembly.Version;
 
 			// Library versions arrive as one preformatted string, shown in a read-only box.
-			string str = VersionAttributeReader.LoadVersionAttributes();
-			this.tbVersions.Text = str;
+			this.tbVersions.Text = VersionAttributeReader.LoadVersionAttributes();
 		}
 
 		private void btnOk_Click(object sender, RoutedEventArgs e) {

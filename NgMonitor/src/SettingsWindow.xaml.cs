@@ -24,8 +24,7 @@ namespace NgMonitor
 
 			// The list shows the debugger settings held by the shared services instance; nothing
 			// here writes them back.
-			PxDebugSettings set = NgMonitorServices.Instance.Debugger.Settings;
-			this.lvInfo.ItemsSource = set.SettingsInfo;
+			this.lvInfo.ItemsSource = NgMonitorServices.Instance.Debugger.Settings.SettingsInfo;
 		}
 
 		private void btnOk_Click(object sender, RoutedEventArgs e) {

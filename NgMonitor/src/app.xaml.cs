@@ -28,7 +28,7 @@ namespace NgMonitor
 			string appPath = System.AppDomain.CurrentDomain.BaseDirectory;
 
 			// Directory given on the command line
-			string appName = string.Empty;
+			string targetDirectory = string.Empty;
 
 			// CodeBase is the assembly location in URI form; this is what gets stored for the
 			// current user.
@@ -41,7 +41,7 @@ namespace NgMonitor
 				if ( ! string.IsNullOrEmpty(e.Args[0]) ) {
 					// Only the directory of the first argument is kept here; services receive the
 					// full argument.
-					appName = System.IO.Path.GetDirectoryName(e.Args[0]);
+					targetDirectory = System.IO.Path.GetDirectoryName(e.Args[0]);
 				}
 
 				// Switches match anywhere in the argument list, not only in first position.
@@ -84,7 +84,6 @@ namespace NgMonitor
 				object objFlags = key.GetValue("Flags");
 				if (objFlags == null) {
 					flags = 1;
-					objFlags = flags;
 				}
 				else {
 					// A Flags value stored as another type throws here, and the catch keeps what

@@ -91,24 +91,24 @@ namespace NgMonitor.ModelView
 
                     case PxDebugVariable.VariableType.UCHAR:
                         byte uc = (byte)_value;
-                        return Convert.ToByte(uc).ToString(numsys);
+                        return uc.ToString(numsys);
 
                     case PxDebugVariable.VariableType.INT:
                         short s = (short)_value;
-                        return Convert.ToInt16(s).ToString(numsys);
+                        return s.ToString(numsys);
 
                     case PxDebugVariable.VariableType.UINT:
                         ushort us = (ushort)_value;
-                        return Convert.ToUInt16(us).ToString(numsys);
+                        return us.ToString(numsys);
 
                     case PxDebugVariable.VariableType.LONG:
                         int i = (int)_value;
-                        return Convert.ToInt32(i).ToString(numsys);
+                        return i.ToString(numsys);
 
                     case PxDebugVariable.VariableType.FLOAT:
                         double d = (double)_value;
                         // Floats ignore the hex setting and always use default formatting.
-                        return Convert.ToDouble(d).ToString();
+                        return d.ToString();
 
                     case PxDebugVariable.VariableType.BIT:
                         return _value.ToString();

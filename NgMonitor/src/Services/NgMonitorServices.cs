@@ -92,29 +92,27 @@ namespace NgMonitor.Services
             // the monitor file.
             WorkPath = AppPath;
 
-            string monitorFilename = monitorFile;
             if (!string.IsNullOrEmpty(monitorFile))
             {
                 WorkPath = Path.GetDirectoryName(monitorFile);
-                monitorFilename = monitorFile;
             }
 
-            PxDebugger monitorSettings = new PxDebugger();
+            PxDebugger debugger = new PxDebugger();
 
             // An empty or null monitorFile leaves the debugger uninitialized, yet its Settings are
             // still read for the log's append flag below.
-            if (!string.IsNullOrEmpty(monitorFilename))
+            if (!string.IsNullOrEmpty(monitorFile))
             {
-                monitorSettings.Initialize(monitorFilename);
+                debugger.Initialize(monitorFile);
             }
 
             // The logger is created after the settings load so AppendOnLog can come from the
             // monitor file.
             Logger = new NgMonitorLog();
             string logfilename = Path.Combine(WorkPath, NgMonitorLog.FILENAME);
-            Logger.Initialize(logfilename, monitorSettings.Settings.AppendOnLog);
+            Logger.Initialize(logfilename, debugger.Settings.AppendOnLog);
 
-            Debugger = monitorSettings;
+            Debugger = debugger;
         }
         #endregion
     }

@@ -90,8 +90,7 @@ namespace NgMonitor.View
         #region [Private Events]
         private void tbFilter_TextChanged(object sender, TextChangedEventArgs e)
         {
-            string filterText = this.tbFilter.Text;
-            this.Model.Filter = filterText;
+            this.Model.Filter = this.tbFilter.Text;
         }
         #endregion
 
